@@ -280,6 +280,9 @@ namespace RecoRecognizer
                     RecoComponent arrow = new RecoComponent(RecoComponent.RecoComponentType.Arrow, tmp);
                     arrow.Head = m2.Head;
                     arrow.Tail = m1.Tail;
+                    arrow.strokes = tmp.Ink.CreateStrokes(); // the two pieces it is built on
+                    arrow.strokes.Add(m1.RecoStroke);
+                    arrow.strokes.Add(m2.RecoStroke);
 
                     results.Remove(m1);
                     results.Remove(m2);
@@ -303,6 +306,9 @@ namespace RecoRecognizer
                     RecoComponent arrow = new RecoComponent(RecoComponent.RecoComponentType.Arrow, tmp);
                     arrow.Head = m1.Head;
                     arrow.Tail = m2.Tail;
+                    arrow.strokes = tmp.Ink.CreateStrokes(); // the two pieces it is built on
+                    arrow.strokes.Add(m1.RecoStroke);
+                    arrow.strokes.Add(m2.RecoStroke);
 
                     results.Remove(m1);
                     results.Remove(m2);

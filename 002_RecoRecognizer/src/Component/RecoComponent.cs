@@ -31,6 +31,14 @@ namespace RecoRecognizer.Component {
 			Check // 9
 		}
 
+		public RecoComponent() {
+			m_recoType = RecoComponentType.Unknown;
+		}
+		public RecoComponent(RecoComponentType type, Stroke s) {
+			m_recoType = type;
+			m_stroke = s;
+		}
+
         public int CompareTo(Object obj)
         {
             if(obj == null) 

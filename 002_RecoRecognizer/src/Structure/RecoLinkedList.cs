@@ -80,6 +80,17 @@ namespace RecoRecognizer.Structure
         }
 
         /// <summary>
+        /// Automatically get the kind of this structure
+        /// </summary>
+        public override RecoStructureType GetDataStructureType
+        {
+            get
+            {
+                return RecoStructureType.LINKEDLIST;
+            }
+        }
+
+        /// <summary>
         /// Automatically set/get the length 
         /// </summary>
         public int Length

@@ -35,6 +35,17 @@ namespace RecoRecognizer.Structure
         }
 
         /// <summary>
+        /// Automatically get the kind of this structure
+        /// </summary>
+        public override RecoStructureType GetDataStructureType
+        {
+            get
+            {
+                return RecoStructureType.STRING;
+            }
+        }
+
+        /// <summary>
         /// Automatically get the recognized string
         /// </summary>
         public String RecoTheString

@@ -64,6 +64,17 @@ namespace RecoRecognizer.Structure
 
         }
         /// <summary>
+        /// Automatically get the kind of this structure
+        /// </summary>
+        public override RecoStructureType GetDataStructureType
+        {
+            get
+            {
+                return RecoStructureType.TREE;
+            }
+        }
+
+        /// <summary>
         /// Automatically set/get the tree size
         /// </summary>
         public int TreeSize
