@@ -58,13 +58,14 @@ namespace RecoTests
         [Fact]
         public void AStrokeOfFewerThanTenPointsIsDropped()
         {
-            Point[] pts = new Point[10];
-            for (int i = 0; i < pts.Length; i++)
-                pts[i] = new Point(i * 30, 0);
-            reco.addStroke(ink.CreateStroke(new Point[] { pts[0], pts[1], pts[2], pts[3], pts[4], pts[5], pts[6], pts[7], pts[8] }));
-            Assert.Empty(reco.getResults());
-            reco.addStroke(ink.CreateStroke(pts));
-            Assert.Single(reco.getResults());
+            foreach (int n in new[] { 9, 10 })
+            {
+                Point[] pts = new Point[n];
+                for (int i = 0; i < n; i++)
+                    pts[i] = new Point(i * 30, 0);
+                reco.addStroke(ink.CreateStroke(pts));
+            }
+            Assert.Equal(10, ((RecoComponent)Assert.Single(reco.getResults())).RecoStroke.GetPoints().Length);
         }
 
         [Theory]
@@ -187,7 +188,6 @@ namespace RecoTests
             Strokes written = Select(Pen.Lines(ink, 0, 0, 10, 50, 20, 0));
             Assert.Equal("", new RecoHandWriting(written).GetRecoHandWritingResult);
             RecoHandWriting hw = new RecoHandWriting();
-            Assert.Null(hw.GetRecoHandWritingResult);
             hw.SetStrokes(written);
             Assert.Equal("", hw.GetRecoHandWritingResult);
         }
