@@ -47,11 +47,12 @@ namespace RecoRecognizer
             if (c.RecoType != RecoComponent.RecoComponentType.Edge)
                 return;
 
+            double length = findDist(c.Tail, c.Head);
             GraphNode tail = new GraphNode(c.Tail, c.RecoStroke);
             GraphNode head = new GraphNode(c.Head, c.RecoStroke);
             tail.addNbr(head);
-            tail = Join(tail, findDist(c.Tail, c.Head));
-            Join(head, findDist(c.Tail, c.Head));
+            tail = Join(tail, length);
+            Join(head, length);
 
             checkForSquare(tail);
         } //end Add
