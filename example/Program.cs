@@ -22,7 +22,8 @@ namespace RecoExample
         static void Main(string[] args)
         {
             Ink ink = new Ink();
-            Recognizer reco = new Recognizer(ink.CreateStrokes());
+            Strokes kept = ink.CreateStrokes(); //the Recognizer adds each stroke it keeps to this collection
+            Recognizer reco = new Recognizer(kept);
             reco.msrOn(); //join separately drawn edges into shapes
 
             int n = 0;
@@ -37,8 +38,9 @@ namespace RecoExample
                     string[] p = xy[i].Split(',');
                     pts[i] = new Point(int.Parse(p[0]), int.Parse(p[1]));
                 }
-                reco.addStroke(ink.CreateStroke(pts));
-                Console.WriteLine("stroke " + (++n) + ": " + reco.getLastResult().RecoType);
+                Stroke stroke = ink.CreateStroke(pts);
+                reco.addStroke(stroke);
+                Console.WriteLine("stroke " + (++n) + ": " + (kept.Contains(stroke) ? reco.getLastResult().RecoType.ToString() : "dropped (fewer than 10 points)"));
             }
 
             ArrayList results = reco.getResults();

@@ -1,5 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Microsoft.Ink;
 using Xunit;
 
 namespace RecoTests
@@ -9,7 +12,18 @@ namespace RecoTests
         [Fact]
         public void TheExampleRecognizesTheStrokesFileAndDrawsTheResultsInAWindow()
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "Example.exe strokes.txt");
+            Run("strokes.txt", "stroke 1: Square", "stroke 2: Circle", "stroke 3: Edge", "stroke 4: Edge", "stroke 5: Edge",
+                "stroke 6: Edge", "stroke 7: Square", "results: Square Circle Edge Square");
+
+            // a first stroke of fewer than 10 points is dropped, not reported as a shape
+            string circle = string.Join(" ", Pen.Circle(new Ink(), 500, 500, 100).GetPoints().Select(p => p.X + "," + p.Y));
+            File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "slip.txt"), "0,0 5,5 10,10\n" + circle + "\n");
+            Run("slip.txt", "stroke 1: dropped (fewer than 10 points)", "stroke 2: Circle", "results: Circle");
+        }
+
+        static void Run(string file, params string[] expected)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "Example.exe " + file);
             info.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
@@ -17,10 +31,8 @@ namespace RecoTests
             {
                 try
                 {
-                    string[] expected = { "Square", "Circle", "Edge", "Edge", "Edge", "Edge", "Square" };
-                    for (int i = 0; i < expected.Length; i++)
-                        Assert.Equal("stroke " + (i + 1) + ": " + expected[i], example.StandardOutput.ReadLine());
-                    Assert.Equal("results: Square Circle Edge Square", example.StandardOutput.ReadLine());
+                    foreach (string line in expected)
+                        Assert.Equal(line, example.StandardOutput.ReadLine());
                     Assert.False(example.WaitForExit(2000)); // the window stays open
                 }
                 finally
