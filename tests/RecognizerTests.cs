@@ -53,6 +53,11 @@ namespace RecoTests
             Assert.Equal(Kind.Check, Add(Pen.Lines(ink, 1000, 1000, 1100, 1100, 1200, 900)));
             Assert.Equal(Kind.Unknown, Add(Pen.Lines(ink, 0, 0, 50, 200, 100, 0, 150, 200, 200, 0, 250, 200)));
             Assert.Equal(9, reco.getResults().Count);
+
+            // corners from the stroke's first point, with a point mid-side to merge away
+            Stroke box = Pen.Lines(ink, 0, 0, 300, 0, 300, 300, 0, 300, 0, 0);
+            double hu = new RecoComponentRecognizer(box).getHuScore();
+            Assert.Equal(Kind.Square, new FeatureAnalyzer().getResult(box, new[] { 0, 20, 30, 40, 60, 80 }, hu).RecoType);
         }
 
         [Fact]
@@ -161,6 +166,7 @@ namespace RecoTests
         [Fact]
         public void AnErasedStrokeTakesTheResultsBuiltOnItAlong()
         {
+            reco.StrokeErased();
             reco.msrOn();
             Stroke circle = Pen.Circle(ink, 1000, 1000, 100);
             Stroke edge = Pen.Lines(ink, 0, 1000, 300, 1000);

@@ -110,6 +110,12 @@ namespace RecoTests
             Assert.True(Drawn(200, 40) && Drawn(130, 115) && Drawn(270, 115));
             Assert.True(Drawn(172, 85) && Drawn(227, 85));
             Assert.False(Drawn(187, 43) || Drawn(200, 85));
+
+            // a node holding a nested structure still has its children measured and their strings drawn
+            tree.TreeRoot.data = Array(new RecoString("z"));
+            ((RecoTree.TreeNode)tree.TreeRoot.children[1]).data = new RecoString("mmmmm");
+            Draw(tree);
+            Assert.True(Drawn(102, 115) && Drawn(129, 115));
         }
 
         [Fact]

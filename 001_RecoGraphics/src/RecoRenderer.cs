@@ -204,13 +204,13 @@ namespace RecoGraphics
 					{
 						treeNodeWidth = ( theChar + DEFAULT_SPACE_WIDTH * 2 );
 					}
+				}
 
-					if ( ( currentNode.children != null ) )
+				if ( ( currentNode.children != null ) )
+				{
+					for ( int i = 0; i < ( currentNode.children.Count ); i++ )
 					{
-						for ( int i = 0; i < ( currentNode.children.Count ); i++ )
-						{
-							setTreeDimensionsHelper( ( RecoTree.TreeNode )currentNode.children[i] );
-						}
+						setTreeDimensionsHelper( ( RecoTree.TreeNode )currentNode.children[i] );
 					}
 				}
 			}
@@ -460,16 +460,6 @@ namespace RecoGraphics
 					float yLocation = ( float )( y + ( treeNodeHeight / 2.0 - fontSize / 2.0 ) );
 
 					myGraphics.DrawString( ( ( RecoString )currentNode.data ).RecoTheString, myFont, stringBrush, xLocation, yLocation );
-
-					if ( ( currentNode.children != null ) )
-					{
-						int firstChildX = ( int )( x + treeNodeWidth / 2.0 - ( ( ( currentNode.children.Count * treeNodeWidth ) + ( currentNode.children.Count - 1 ) * scaledDownSpace ) / 2.0 ) );
-						int firstChildY = y + treeNodeSpacingY;
-						for ( int i = 0; i < ( currentNode.children.Count ); i++ )
-						{
-							drawTreeElement( ourTree, ( RecoTree.TreeNode )currentNode.children[i], firstChildX + i * ( treeNodeWidth + scaledDownSpace ), firstChildY, level );
-						}
-					}
 				}
 				else
 				{
@@ -506,6 +496,16 @@ namespace RecoGraphics
 					scaleDataStructure( childDepth );
 
 					setTreeDimensions( ourTree );
+				}
+
+				if ( ( currentNode.children != null ) )
+				{
+					int firstChildX = ( int )( x + treeNodeWidth / 2.0 - ( ( ( currentNode.children.Count * treeNodeWidth ) + ( currentNode.children.Count - 1 ) * scaledDownSpace ) / 2.0 ) );
+					int firstChildY = y + treeNodeSpacingY;
+					for ( int i = 0; i < ( currentNode.children.Count ); i++ )
+					{
+						drawTreeElement( ourTree, ( RecoTree.TreeNode )currentNode.children[i], firstChildX + i * ( treeNodeWidth + scaledDownSpace ), firstChildY, level );
+					}
 				}
 			}
 		}

@@ -255,7 +255,7 @@ namespace RecoRecognizer
                 if ((isLine(pts[a - 1], pts[a + 1]) < 1.05) ||
                     (pts[a] - pts[a - 1] < 10 || pts[a + 1] - pts[a] < 10))
                 {
-                    pts[a]=0;
+                    pts[a]=-1;
                     int[] b = mergeAndSort(pts);
                     for(int i=2; i<b.Length;i++)
                     {
@@ -321,27 +321,27 @@ namespace RecoRecognizer
             double sumP=0;
             for (i = 1; i < pts.Length; i++)
             {
-                sumP+=findDist(pts[i-1],pts[i]);
+                sumP+=findDist(Math.Max(pts[i-1],0),pts[i]);
             }
             for (i = 1; i < pts.Length; i++)
             {
-                if (findDist(pts[i - 1], pts[i]) < 0.05 * sumP && pts[i - 1] != 0)
+                if (pts[i - 1] >= 0 && findDist(pts[i - 1], pts[i]) < 0.05 * sumP)
                 {
                     pts[i] = (pts[i] + pts[i - 1]) / 2;
-                    pts[i - 1] = 0;
+                    pts[i - 1] = -1;
                 }
             }
             int numNotZeroes=pts.Length;
             for(i = 0; i < pts.Length; i++)
             {
-                if (pts[i] == 0)
+                if (pts[i] < 0)
                     numNotZeroes--;
             }
             int[] returns=new int[numNotZeroes];
             numNotZeroes=0;
             for(i = 0; i < pts.Length; i++)
             {
-                if(pts[i]!=0)
+                if(pts[i]>=0)
                 {
                     returns[numNotZeroes]=pts[i];
                    numNotZeroes++;

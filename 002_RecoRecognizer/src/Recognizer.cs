@@ -28,6 +28,7 @@ namespace RecoRecognizer
             lastResult = null; //result is null
             fa = new FeatureAnalyzer(); //instantiate a new feature analyzer
             results = new ArrayList();
+            msrResults = new ArrayList();
             msr = new MultiStrokeReco();
         } //end constructor
 
