@@ -167,6 +167,7 @@ namespace RecoTests
         public void AnErasedStrokeTakesTheResultsBuiltOnItAlong()
         {
             reco.StrokeErased();
+            Assert.Null(reco.getLastResult());
             reco.msrOn();
             Stroke circle = Pen.Circle(ink, 1000, 1000, 100);
             Stroke edge = Pen.Lines(ink, 0, 1000, 300, 1000);

@@ -155,6 +155,8 @@ namespace RecoRecognizer
         public RecoComponent getLastResult()
         {
             ArrayList tmp = msr.getResults();
+            if (tmp.Count == 0) //no stroke kept yet
+                return lastResult;
             RecoComponent msrRes = (RecoComponent) tmp[tmp.Count - 1];
 
             if (msrRes.RecoType != RecoComponent.RecoComponentType.Edge && msrReturn)
