@@ -163,10 +163,10 @@ namespace RecoGraphics
 			{
 				if ( array.Elements[i].GetDataStructureType == RecoStructureRecognizer.RecoStructureType.STRING )
 				{
-					int theChar = ( ( RecoString )array.Elements[i] ).RecoTheString.Length * fontSize;
-					if ( arrayCellWidth < ( theChar + DEFAULT_SPACE_WIDTH * 2 ) )
+					int stringWidth = ( ( RecoString )array.Elements[i] ).RecoTheString.Length * fontSize;
+					if ( arrayCellWidth < ( stringWidth + DEFAULT_SPACE_WIDTH * 2 ) )
 					{
-						arrayCellWidth = ( theChar + DEFAULT_SPACE_WIDTH * 2 );
+						arrayCellWidth = ( stringWidth + DEFAULT_SPACE_WIDTH * 2 );
 					}
 				}
 			}
@@ -179,10 +179,10 @@ namespace RecoGraphics
 			{
 				if ( currentNode.data.GetDataStructureType == RecoStructureRecognizer.RecoStructureType.STRING )
 				{
-					int theChar = ( ( RecoString )currentNode.data ).RecoTheString.Length * fontSize;
-					if ( linkedListNodeWidth < ( theChar + DEFAULT_SPACE_WIDTH * 2 ) )
+					int stringWidth = ( ( RecoString )currentNode.data ).RecoTheString.Length * fontSize;
+					if ( linkedListNodeWidth < ( stringWidth + DEFAULT_SPACE_WIDTH * 2 ) )
 					{
-						linkedListNodeWidth = ( theChar + DEFAULT_SPACE_WIDTH * 2 );
+						linkedListNodeWidth = ( stringWidth + DEFAULT_SPACE_WIDTH * 2 );
 					}
 				}
 				currentNode = currentNode.next;
@@ -199,10 +199,10 @@ namespace RecoGraphics
 			{
 				if ( currentNode.data.GetDataStructureType == RecoStructureRecognizer.RecoStructureType.STRING )
 				{
-					int theChar = ( ( RecoString )currentNode.data ).RecoTheString.Length * fontSize;
-					if ( treeNodeWidth < ( theChar + DEFAULT_SPACE_WIDTH * 2 ) )
+					int stringWidth = ( ( RecoString )currentNode.data ).RecoTheString.Length * fontSize;
+					if ( treeNodeWidth < ( stringWidth + DEFAULT_SPACE_WIDTH * 2 ) )
 					{
-						treeNodeWidth = ( theChar + DEFAULT_SPACE_WIDTH * 2 );
+						treeNodeWidth = ( stringWidth + DEFAULT_SPACE_WIDTH * 2 );
 					}
 				}
 

@@ -331,20 +331,20 @@ namespace RecoRecognizer
                     pts[i - 1] = -1;
                 }
             }
-            int numNotZeroes=pts.Length;
+            int numKept=pts.Length;
             for(i = 0; i < pts.Length; i++)
             {
                 if (pts[i] < 0)
-                    numNotZeroes--;
+                    numKept--;
             }
-            int[] returns=new int[numNotZeroes];
-            numNotZeroes=0;
+            int[] returns=new int[numKept];
+            numKept=0;
             for(i = 0; i < pts.Length; i++)
             {
                 if(pts[i]>=0)
                 {
-                    returns[numNotZeroes]=pts[i];
-                   numNotZeroes++;
+                    returns[numKept]=pts[i];
+                   numKept++;
                 }
             }
             
@@ -387,14 +387,14 @@ namespace RecoRecognizer
             double line4Confidence = 70 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[3] - 90) * (angles[3] - 90) / 200);
             double line5Confidence = 70 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[4] - 90) * (angles[4] - 90) / 200);
 
-            ArrayList Array = new ArrayList();
-            Array.Add(line1Confidence);
-            Array.Add(line2Confidence);
-            Array.Add(line3Confidence);
-            Array.Add(line4Confidence);
-            Array.Add(line5Confidence);
-            Array.Sort();
-            double Confidence = Math.Min((double)Array[4], 1) * Math.Min((double)Array[3], 1) * Math.Min((double)Array[2], 1);
+            ArrayList confidences = new ArrayList();
+            confidences.Add(line1Confidence);
+            confidences.Add(line2Confidence);
+            confidences.Add(line3Confidence);
+            confidences.Add(line4Confidence);
+            confidences.Add(line5Confidence);
+            confidences.Sort();
+            double Confidence = Math.Min((double)confidences[4], 1) * Math.Min((double)confidences[3], 1) * Math.Min((double)confidences[2], 1);
             return Confidence;
         }
         private double isLLArrow(int[] pts)
@@ -409,15 +409,15 @@ namespace RecoRecognizer
 
             double line1Confidence = 130 * (1 / (30 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[0] - 70) * (angles[0] - 70) / 1800);
             double line2Confidence = 130 * (1 / (30 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[1] - 70) * (angles[1] - 70) / 1800);
-            double line4CondfidenceTriangle1 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[0] - 45), 2) / 450);
-            double line2CondfidenceTriangle1 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[1] - 45), 2) / 450);
-            double line3CondfidenceTriangle2 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[2] - 45), 2) / 510);
+            double line4ConfidenceTriangle1 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[0] - 45), 2) / 450);
+            double line2ConfidenceTriangle1 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[1] - 45), 2) / 450);
+            double line3ConfidenceTriangle2 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[2] - 45), 2) / 510);
             double line2ConfidenceTriangle2 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[2] - 45), 2) / 450);
             double line5Confidence = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[3] - 30), 2) / 450);
             double line6Confidence = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[4] - 45), 2) / 450);
 
            
-            double triangle1Confidence=Math.Min(line4CondfidenceTriangle1, 1) * Math.Min(line2CondfidenceTriangle1, 1) *Math.Min(line3CondfidenceTriangle2, 1);
+            double triangle1Confidence=Math.Min(line4ConfidenceTriangle1, 1) * Math.Min(line2ConfidenceTriangle1, 1) *Math.Min(line3ConfidenceTriangle2, 1);
             double triangle2Confidence=Math.Min(line2ConfidenceTriangle2, 1) * Math.Min(line5Confidence, 1) * Math.Min(line6Confidence, 1);
             if (Math.Min(line1Confidence, 1) * Math.Min(line2Confidence, 1) > 0.1)
                 return triangle1Confidence + triangle2Confidence;

@@ -26,10 +26,10 @@ namespace RecoRecognizer.Component {
 				return analyzeRCF2 ();
 			return analyzeSPC2 ();
 		}
-		public Point[] getHuPoints () {return HougheTransform ();}
+		public Point[] getHuPoints () {return HoughTransform ();}
 		public double getHuScore () {
 			if (huScore == 0)
-				HougheTransform ();
+				HoughTransform ();
 			return huScore;
 		}
 		private int[] analyzeSPC2 () {
@@ -223,9 +223,9 @@ namespace RecoRecognizer.Component {
 		private double findDist (int a, int b) {
 			Point A = s.GetPoint (a);
 			Point B = s.GetPoint (b);
-			double distY = B.X - A.X;
-			double distX = B.Y - A.Y;
-			return (Math.Sqrt(distY*distY + distX*distX));
+			double distX = B.X - A.X;
+			double distY = B.Y - A.Y;
+			return (Math.Sqrt(distX*distX + distY*distY));
 		}
 
 		// append b to a in a new array
@@ -321,7 +321,7 @@ namespace RecoRecognizer.Component {
 			return (pp1);
 		}
 
-		private Point[] HougheTransform() {
+		private Point[] HoughTransform() {
 			Point[] pts = s.GetPoints();
 			Point[] pointTrial = new Point[11];
 			Point[] chosenPoints = new Point[55];
