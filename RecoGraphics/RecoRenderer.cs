@@ -297,19 +297,19 @@ namespace RecoGraphics
 						case ( RecoStructureRecognizer.RecoStructureType.ARRAY ):
 						{
 							setArrayDimensions( ( RecoArray )someArray.Elements[i] );
-							drawArray( ( RecoArray )someArray.Elements[i], ( int )( newX - arrayCellWidth / 2.0 ), newY + 80 );
+							drawArray( ( RecoArray )someArray.Elements[i], ( int )( newX - arrayCellWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 						case ( RecoStructureRecognizer.RecoStructureType.LINKEDLIST ):
 						{
 							setLinkedListDimensions( ( RecoLinkedList )someArray.Elements[i] );
-							drawLinkedList( ( RecoLinkedList )someArray.Elements[i], ( int )( newX - linkedListNodeWidth / 2.0 ), newY + 80 );
+							drawLinkedList( ( RecoLinkedList )someArray.Elements[i], ( int )( newX - linkedListNodeWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 						case ( RecoStructureRecognizer.RecoStructureType.TREE ):
 						{
 							setTreeDimensions( ( RecoTree )someArray.Elements[i] );
-							drawTree( ( RecoTree )someArray.Elements[i], ( int )( newX - treeNodeWidth / 2.0 ), newY + 80 );
+							drawTree( ( RecoTree )someArray.Elements[i], ( int )( newX - treeNodeWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 					}
@@ -370,19 +370,19 @@ namespace RecoGraphics
 						case ( RecoStructureRecognizer.RecoStructureType.ARRAY ):
 						{
 							setArrayDimensions( ( RecoArray )currentNode.data );
-							drawArray( ( RecoArray )currentNode.data, ( int )( newX - arrayCellWidth / 2.0 ), newY + 80 );
+							drawArray( ( RecoArray )currentNode.data, ( int )( newX - arrayCellWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 						case ( RecoStructureRecognizer.RecoStructureType.LINKEDLIST ):
 						{
 							setLinkedListDimensions( ( RecoLinkedList )currentNode.data );
-							drawLinkedList( ( RecoLinkedList )currentNode.data, ( int )( newX - linkedListNodeWidth / 2.0 ), newY + 80 );
+							drawLinkedList( ( RecoLinkedList )currentNode.data, ( int )( newX - linkedListNodeWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 						case ( RecoStructureRecognizer.RecoStructureType.TREE ):
 						{
 							setTreeDimensions( ( RecoTree )currentNode.data );
-							drawTree( ( RecoTree )currentNode.data, ( int )( newX - treeNodeWidth / 2.0 ), newY + 80 );
+							drawTree( ( RecoTree )currentNode.data, ( int )( newX - treeNodeWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 					}
@@ -475,19 +475,19 @@ namespace RecoGraphics
 						case ( RecoStructureRecognizer.RecoStructureType.ARRAY ):
 						{
 							setArrayDimensions( ( RecoArray )currentNode.data );
-							drawArray( ( RecoArray )currentNode.data, ( int )( newX - arrayCellWidth / 2.0 ), newY + 80 );
+							drawArray( ( RecoArray )currentNode.data, ( int )( newX - arrayCellWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 						case ( RecoStructureRecognizer.RecoStructureType.LINKEDLIST ):
 						{
 							setLinkedListDimensions( ( RecoLinkedList )currentNode.data );
-							drawLinkedList( ( RecoLinkedList )currentNode.data, ( int )( newX - linkedListNodeWidth / 2.0 ), newY + 80 );
+							drawLinkedList( ( RecoLinkedList )currentNode.data, ( int )( newX - linkedListNodeWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 						case ( RecoStructureRecognizer.RecoStructureType.TREE ):
 						{
 							setTreeDimensions( ( RecoTree )currentNode.data );
-							drawTree( ( RecoTree )currentNode.data, ( int )( newX - treeNodeWidth / 2.0 ), newY + 80 );
+							drawTree( ( RecoTree )currentNode.data, ( int )( newX - treeNodeWidth / 2.0 ), newY + DEFAULT_POINTER_ARROW_LENGTH );
 							break;
 						}
 					}

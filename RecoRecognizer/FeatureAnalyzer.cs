@@ -297,7 +297,7 @@ namespace RecoRecognizer
 
             double bottom=p4.X*p5.X + p4.Y*p5.Y;
             bottom /=(Math.Sqrt(p4.X*p4.X+p4.Y*p4.Y)*Math.Sqrt(p5.X*p5.X+p5.Y*p5.Y));
-            double theta = 180-57.29577951308232*Math.Acos(bottom);
+            double theta = 180-180/Math.PI*Math.Acos(bottom);
 
             return theta;
         }
