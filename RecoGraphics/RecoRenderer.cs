@@ -110,7 +110,7 @@ namespace RecoGraphics
 						setArrayDimensions( workingArray );
 						xOffset = ( int )( handle.Width / 2.0 - ( workingArray.Length * arrayCellWidth / 2.0 ) );
 						yOffset = DISTANCE_FROM_TOP;
-						drawArray( ( RecoArray )recoDataStructure, xOffset, yOffset );
+						drawArray( workingArray, xOffset, yOffset );
 						break;
 					}
 					case ( RecoStructureRecognizer.RecoStructureType.LINKEDLIST ):
@@ -120,7 +120,7 @@ namespace RecoGraphics
 						setLinkedListDimensions( workingLinkedList );
 						xOffset = (int)( handle.Width / 2.0 - ( workingLinkedList.Length * linkedListNodeWidth + ( workingLinkedList.Length - 1 ) * linkedListArrowWidth ) / 2.0 );
 						yOffset = DISTANCE_FROM_TOP;
-						drawLinkedList( ( RecoLinkedList )recoDataStructure, xOffset, yOffset );
+						drawLinkedList( workingLinkedList, xOffset, yOffset );
 						break;
 					}
 					case ( RecoStructureRecognizer.RecoStructureType.TREE ):
@@ -130,7 +130,7 @@ namespace RecoGraphics
 						setTreeDimensions( workingTree );
 						xOffset = (int)( handle.Width / 2.0 - ( treeNodeWidth / 2.0 ) );
 						yOffset = DISTANCE_FROM_TOP;
-						drawTree( ( RecoTree )recoDataStructure, xOffset, yOffset );
+						drawTree( workingTree, xOffset, yOffset );
 						break;
 					}
 					default:
@@ -334,8 +334,7 @@ namespace RecoGraphics
 			RecoLinkedList.LinkedListNode currentNode = ourLinkedList.LinkedListHead;
 			while ( currentNode != null )
 			{
-				bool isTail = false;
-				isTail = ( ( currentNode.next != null ) ? false : true );
+				bool isTail = currentNode.next == null;
 
 				drawLinkedListNode( dsLocationX + i * ( linkedListNodeWidth + linkedListArrowWidth ), dsLocationY, isTail );
 				if ( !isTail )
@@ -513,11 +512,8 @@ namespace RecoGraphics
 		public void drawTree( RecoTree ourTree, int headX, int headY )
 		{
 			dsPen.Color = ourTree.dataStructureColor;
-			RecoTree.TreeNode currentNode = ourTree.TreeRoot;
-			int x = headX;
-			int y = headY;
-			drawTreeHelper( currentNode, x, y, 0 );
-			drawTreeElement( ourTree, currentNode, x, y, 0 );
+			drawTreeHelper( ourTree.TreeRoot, headX, headY, 0 );
+			drawTreeElement( ourTree, ourTree.TreeRoot, headX, headY, 0 );
 		}
 
 		private void drawTreeNode( int x, int y )

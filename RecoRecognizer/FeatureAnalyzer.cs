@@ -353,10 +353,6 @@ namespace RecoRecognizer
 
         private double isSquare(int[] pts)
         {
-            double angle1 = Math.Abs(angles[0] - 90);
-            double angle2 = Math.Abs(angles[1] - 90);
-            double angle3 = Math.Abs(angles[2] - 90);
-
             double line1Confidence = 60 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[0] - 90) * (angles[0] - 90) / 200);
             double line2Confidence = 60 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[1] - 90) * (angles[1] - 90) / 200);
             double line3Confidence = 60 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[2] - 90) * (angles[2] - 90) / 200);
@@ -365,11 +361,6 @@ namespace RecoRecognizer
         }
 		private double isArrow(int[] pts)
 		{
-			double angle1=Math.Abs(angles[0]-45);
-			double angle2=Math.Abs(angles[1]-45);
-			double angle3=Math.Abs(angles[1]);
-			double angle4=Math.Abs(angles[2]-45);
-
             double line1Confidence = 60 * (1 / (20 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[0] - 45) * (angles[0] - 45) / 800);
             double line2Confidence = 60 * (1 / (20 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[1] - 45) * (angles[1] - 45) / 800);
             double line3Confidence = 60 * (1 / (20 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[1] * angles[2]) / 800);
@@ -399,14 +390,6 @@ namespace RecoRecognizer
         }
         private double isLLArrow(int[] pts)
         {
-            double angle1 = Math.Abs(angles[0] - 70);
-            double angle2 = Math.Abs(angles[1] - 70);
-            double angle3 = Math.Abs(angles[2] - 45);
-            double angle4 = Math.Abs(angles[2] - 45);
-            double angle5 = Math.Abs(angles[3] - 30);
-            double angle6 = Math.Abs(angles[4] - 45);
-
-
             double line1Confidence = 130 * (1 / (30 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[0] - 70) * (angles[0] - 70) / 1800);
             double line2Confidence = 130 * (1 / (30 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[1] - 70) * (angles[1] - 70) / 1800);
             double line4ConfidenceTriangle1 = 70 * (1 / (15 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-Math.Pow((angles[0] - 45), 2) / 450);
@@ -433,9 +416,6 @@ namespace RecoRecognizer
 		
 		private double isArrayThingy(int[]pts)
 		{
-			double angle1=Math.Abs(angles[0]-90);
-			double angle3=Math.Abs(angles[1]-90);
-			
             double line1Confidence= 60 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[0] - 90) * (angles[0] - 90) / 200);
             double line2Confidence =60 * (1 / (10 * Math.Sqrt(2 * Math.PI))) * Math.Exp(-(angles[1] - 90) * (angles[1] - 90) / 200);
 			double Confidence = Math.Min(line1Confidence, 1) * Math.Min(line2Confidence, 1);

@@ -326,9 +326,8 @@ namespace RecoRecognizer.Component {
 			Point[] pointTrial = new Point[11];
 			Point[] chosenPoints = new Point[55];
 			int count = 0;
-			int i, k, j;
+			int i, k;
 			double xc=0, yc=0;
-			double dist = 0;
 			double[] lS = new double[55];
 
 			double start = pts.Length*0.2;
